@@ -1,0 +1,6 @@
+using UnityEngine;
+public class MonsterProperties
+{
+    public int HP { get; set; }
+    public int Speed { get; set; }
+}
