@@ -1236,9 +1236,7 @@ public class GameControl : MonoBehaviour
 		ElementPreset elementPreset2 = elementPreset1.GetComponent<ElementPreset>();
 		if (elementPreset2 != null)
 		{
-			// The new element is always set up as the player's, whatever campType is. The camp
-			// only decides which grid receives it.
-			elementPreset2.ElemSetData(elementID, CampType.玩家);
+			elementPreset2.ElemSetData(elementID, campType);
 			elementPreset2.guic = gameUIController;
 			elementPreset2.gameControl = this;
 			elementPreset2.gameUIController = gameUIController;

@@ -90,7 +90,7 @@ public class GameUIController : MonoBehaviour
         GlobalManager.NumberTemporaryDepartures = 0;
         Screen.sleepTimeout = -1;
         playerPanel.CallableType();
-        gameControl.InitData();
+        gameControl.StartGame();
         label.text = GlobalManager.OpeningTime + " " + GlobalManager.Version;
         if (GlobalManager.roomMode != RoomMode.单人)
         {
@@ -104,7 +104,7 @@ public class GameUIController : MonoBehaviour
         }
         else
         {
-            GlobalManager.networkingStatus = NetworkingStatus.未联网;
+            GlobalManager.networkingStatus = NetworkingStatus.单机;
             AloneSceneCreation();
             if(GlobalManager.ReplicaModeDataPar != null && GlobalManager.ReplicaModeDataPar.IsContinuePar)
             {

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class DragGridHelper : MonoBehaviour
+{
+	//拖拽的类型
+	public DragDropType dragDropType;
+}

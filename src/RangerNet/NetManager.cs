@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Net.Sockets;
+using System.Threading;
+using Newtonsoft.Json;
+using UnityEngine;
+
+namespace RangerNet
+{
+    public class NetManager : MonoBehaviour
+    {
+        private readonly ConcurrentQueue<string> queue = new ConcurrentQueue<string>();
+
+        void Start()
+        {
+            try
+            {
+                TcpClient client = new TcpClient();
+                client.Connect(GlobalManager.serverIP, Consts.BattlePort);
+                NetworkStream stream = client.GetStream();
+                StreamReader reader = new StreamReader(stream);
+                RangerNetwork.writer = new StreamWriter(stream) { AutoFlush = true };
+                new Thread(() =>
+                {
+                    try
+                    {
+                        string line;
+                        while ((line = reader.ReadLine()) != null)
+                        {
+                            queue.Enqueue(line);
+                        }
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }) { IsBackground = true }.Start();
+            }
+            catch (Exception)
+            {
+                //连不上则单机
+            }
+        }
+
+        void Update()
+        {
+            string line;
+            while (queue.TryDequeue(out line))
+            {
+                RangerHandle.Handle(JsonConvert.DeserializeObject<RangerMessage>(line));
+            }
+        }
+    }
+}

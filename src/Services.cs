@@ -1,0 +1,106 @@
+using System;
+using UnityEngine;
+
+public class AudioUIController : MonoBehaviour
+{
+    private static AudioUIController instance;
+    private AudioSource music, effects;
+
+    public static AudioUIController Instance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                var go = new GameObject("AudioUIController");
+                DontDestroyOnLoad(go);
+                instance = go.AddComponent<AudioUIController>();
+                instance.music = go.AddComponent<AudioSource>();
+                instance.effects = go.AddComponent<AudioSource>();
+            }
+            return instance;
+        }
+    }
+
+    public void PlayMusic(BackgroundMusicCategory c, float volume)
+    {
+        music.clip = Resources.Load<AudioClip>("Audio/" + c);
+        music.loop = true;
+        music.volume = volume;
+        music.Play();
+    }
+
+    public void PlaySoundEffect(SoundEffectType t)
+    {
+        if (GlobalManager.getUserData().IsSound == 1)
+        {
+            effects.PlayOneShot(Resources.Load<AudioClip>("Audio/" + t));
+        }
+    }
+}
+
+// Stand-in for the ad service: every ad is ready at once.
+public class AdvertisementController : MonoBehaviour
+{
+    private static AdvertisementController instance;
+
+    public static AdvertisementController ADC
+    {
+        get
+        {
+            if (instance == null)
+            {
+                var go = new GameObject("AdvertisementController");
+                DontDestroyOnLoad(go);
+                instance = go.AddComponent<AdvertisementController>();
+            }
+            return instance;
+        }
+    }
+
+    public void LoadAdvertisementDisplay(AdvertisingCategory c, Action onLoaded)
+    {
+        onLoaded();
+    }
+}
+
+public class NetWorkSend : MonoBehaviour
+{
+    private static NetWorkSend instance;
+    private FPB fpb;
+
+    public static NetWorkSend Instance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                var go = new GameObject("NetWorkSend");
+                DontDestroyOnLoad(go);
+                instance = go.AddComponent<NetWorkSend>();
+            }
+            return instance;
+        }
+    }
+
+    //等待弹窗
+    public FPB FanHuiFPB()
+    {
+        if (fpb == null)
+        {
+            var go = new GameObject("FPB");
+            go.transform.SetParent(transform, false);
+            fpb = go.AddComponent<FPB>();
+        }
+        return fpb;
+    }
+}
+
+//等待弹窗，显示时遮挡屏幕
+public class FPB : MonoBehaviour
+{
+    public void Close(bool immediately)
+    {
+        gameObject.SetActive(false);
+    }
+}
