@@ -174,9 +174,9 @@ public static class Host
 
     static void Show(GameObject go, int depth, StringBuilder screen)
     {
-        if (!go.activeSelf) return;
         var text = go.GetComponent<Text>();
         var image = go.GetComponent<Image>();
+        if (!go.activeSelf || (image != null && image.color.a == 0)) return;
         screen.Append(' ', depth * 2).Append(go.name)
             .Append(text != null ? " \"" + text.text + "\"" : "")
             .Append(image != null && image.sprite != null ? " <" + image.sprite.name + ">" : "").AppendLine();

@@ -12,11 +12,9 @@ public class AudioUIController : MonoBehaviour
         {
             if (instance == null)
             {
-                var go = new GameObject("AudioUIController");
-                DontDestroyOnLoad(go);
-                instance = go.AddComponent<AudioUIController>();
-                instance.music = go.AddComponent<AudioSource>();
-                instance.effects = go.AddComponent<AudioSource>();
+                instance = Service.Create<AudioUIController>();
+                instance.music = instance.gameObject.AddComponent<AudioSource>();
+                instance.effects = instance.gameObject.AddComponent<AudioSource>();
             }
             return instance;
         }
@@ -50,9 +48,7 @@ public class AdvertisementController : MonoBehaviour
         {
             if (instance == null)
             {
-                var go = new GameObject("AdvertisementController");
-                DontDestroyOnLoad(go);
-                instance = go.AddComponent<AdvertisementController>();
+                instance = Service.Create<AdvertisementController>();
             }
             return instance;
         }
@@ -75,9 +71,7 @@ public class NetWorkSend : MonoBehaviour
         {
             if (instance == null)
             {
-                var go = new GameObject("NetWorkSend");
-                DontDestroyOnLoad(go);
-                instance = go.AddComponent<NetWorkSend>();
+                instance = Service.Create<NetWorkSend>();
             }
             return instance;
         }
@@ -102,5 +96,16 @@ public class FPB : MonoBehaviour
     public void Close(bool immediately)
     {
         gameObject.SetActive(false);
+    }
+}
+
+//常驻服务：首次使用时创建，跨场景保留（各服务之间的Awake顺序不定）
+public static class Service
+{
+    public static T Create<T>() where T : MonoBehaviour
+    {
+        var go = new GameObject(typeof(T).Name);
+        UnityEngine.Object.DontDestroyOnLoad(go);
+        return go.AddComponent<T>();
     }
 }

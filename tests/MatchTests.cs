@@ -1,0 +1,70 @@
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using RangerNet;
+using Xunit;
+
+public class MatchTests : GameTest
+{
+    StreamReader reader;
+    StreamWriter writer;
+
+    void Send(object message) => writer.WriteLine(JsonConvert.SerializeObject(message));
+
+    JObject Receive(string cmd, string rpc = null)
+    {
+        while (true)
+        {
+            var line = JObject.Parse(reader.ReadLine());
+            if ((string)line["cmd"] == cmd && (rpc == null || (string)line["rpc"] == rpc)) return line;
+        }
+    }
+
+    [Fact]
+    public void MatchedRivalsSeeEachOthersFormationScrollsElementAndLivesAndALeaveIsAVictory()
+    {
+        WriteSave("UserData.json", new UserData { Novice = 2, NoviceCouresPlay = 0, CurrentGameFormation = GameFormation.山型阵, EquiScrollID = new[] { 1, 2, 3, 4 }, EquiScrollNumber = new[] { 1, 0, 2, 0 } });
+        Load("HomePageScene");
+        Frames(2);
+        Find<NetworkController>().QueueUp(0);
+        using var client = new TcpClient("127.0.0.1", Consts.BattlePort) { ReceiveTimeout = 5000 };
+        reader = new StreamReader(client.GetStream());
+        writer = new StreamWriter(client.GetStream()) { AutoFlush = true };
+        Send(new { cmd = "match", userID = "rival", name = "Rival", mode = 1 });
+        Assert.Equal(2, Receive("matched")["players"].Count());
+
+        Until(() => Find<GameControl>()?.playerController.battleGridPresets.Count == 30, sleep: 5);
+        var gc = Find<GameControl>();
+        var sent = ReadArgs((string)Receive("rpc", "SynchronizationBasicData")["args"]).Cast<GlobRpcData>().ToArray();
+        Assert.Equal(GameFormation.山型阵, sent[0].param[0]);
+        Assert.Equal(new object[] { new[] { 1, 0, 1, 0 }, new[] { 1, 2, 3, 4 }, new[] { 1, 0, 2, 0 } }, sent[1].param);
+
+        Send(new { cmd = "rpc", rpc = "SynchronizationBasicData", target = 1, args = Args(
+            new GlobRpcData { globType = GlobRpcType.同步阵法, param = new object[] { GameFormation.犄角阵 } },
+            new GlobRpcData { globType = GlobRpcType.同步卷轴, param = new object[] { new[] { 1, 0, 1, 0 }, new[] { 4, 3, 2, 1 }, new[] { 5, 0, 6, 0 } } }) });
+        Send(new { cmd = "element", target = 1, element = new ElementDataEstablish { UserID = "rival", battleGridID = 7, elementID = 103, ViewCategory = ViewCategory.镜像 } });
+        Send(new { cmd = "rpc", rpc = "SynchronousBlood", target = 1, args = Args(-1) });
+        var cc = gc.computerController;
+        Until(() => FullHearts(cc) == 2, sleep: 5);
+        Assert.Equal("犄角阵", cc.monsterPath.sprite.name);
+        Assert.Equal(Consts.HornArray.Select(i => cc.battleGridPresets[i].transform), cc.route);
+        var element = cc.FindGround(7).elementPreset;
+        Assert.Equal((103, 180f), (element.elementID, element.transform.eulerAngles.x));
+        var panel = gc.gameUIController.computerPanel;
+        Assert.True(panel.gameObject.activeSelf);
+        Assert.Equal(new[] { "unlockScroll", "NoUnlockScroll", "unlockScroll", "NoUnlockScroll" }, panel.scrollSlots.Select(s => s.sprite.name));
+        Assert.Equal(new[] { "4", "3", "2", "1" }, panel.scrollIcons.Select(s => s.sprite.name));
+        Assert.Equal(new[] { "5", "0", "6", "0" }, panel.scrollNumbers.Select(s => s.text));
+        Assert.Equal(new[] { "fullHeartHG", "fullHeartHG", "emptyHeartHG" }, cc.hearts.Select(h => h.sprite.name));
+
+        gc.BloodLoss(CampType.玩家);
+        Assert.Equal(new object[] { -1 }, ReadArgs((string)Receive("rpc", "SynchronousBlood")["args"]));
+        Send(new { cmd = "leave" });
+        var end = gc.gameUIController.gameEndPanel;
+        Until(() => end.gameObject.activeSelf, sleep: 5);
+        Assert.Equal("胜利", end.result.text);
+        Assert.Equal(1, Saved().SettlementBoxS[(int)TreasureBoxType.普通精灵宝箱]);
+    }
+}
