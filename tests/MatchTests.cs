@@ -4,6 +4,7 @@ using System.Net.Sockets;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RangerNet;
+using UnityEngine;
 using Xunit;
 
 public class MatchTests : GameTest
@@ -22,6 +23,32 @@ public class MatchTests : GameTest
         }
     }
 
+    TcpClient Rival()
+    {
+        var client = new TcpClient("127.0.0.1", Consts.BattlePort) { ReceiveTimeout = 5000 };
+        reader = new StreamReader(client.GetStream());
+        writer = new StreamWriter(client.GetStream()) { AutoFlush = true };
+        Send(new { cmd = "match", userID = "rival", name = "Rival", mode = 1 });
+        return client;
+    }
+
+    [Fact]
+    public void AClientWhoseFirstConnectFailedIsMatchedAfterTheHomePageReloads()
+    {
+        UnityEngine.Object.Destroy(GameObject.FindGameObjectWithTag("NetManager"));
+        GlobalManager.serverIP = "127.0.0.2";
+        Load("HomePageScene");
+        Frames(2);
+        GlobalManager.serverIP = "127.0.0.1";
+        Find<PromptPanel>().Confirm();
+        Frames(2);
+        Find<NetworkController>().QueueUp(0);
+        using var client = Rival();
+        Until(() => Find<GameControl>() != null, sleep: 5);
+        RangerNetwork.LeaveRoom();
+        Receive("left");
+    }
+
     [Fact]
     public void MatchedRivalsSeeEachOthersFormationScrollsElementAndLivesAndALeaveIsAVictory()
     {
@@ -29,10 +56,7 @@ public class MatchTests : GameTest
         Load("HomePageScene");
         Frames(2);
         Find<NetworkController>().QueueUp(0);
-        using var client = new TcpClient("127.0.0.1", Consts.BattlePort) { ReceiveTimeout = 5000 };
-        reader = new StreamReader(client.GetStream());
-        writer = new StreamWriter(client.GetStream()) { AutoFlush = true };
-        Send(new { cmd = "match", userID = "rival", name = "Rival", mode = 1 });
+        using var client = Rival();
         Assert.Equal(2, Receive("matched")["players"].Count());
 
         Until(() => Find<GameControl>()?.playerController.battleGridPresets.Count == 30, sleep: 5);

@@ -34,11 +34,12 @@ namespace RangerNet
                     catch (Exception)
                     {
                     }
+                    queue.Enqueue(null);
                 }) { IsBackground = true }.Start();
             }
             catch (Exception)
             {
-                //连不上则单机
+                queue.Enqueue(null);
             }
         }
 
@@ -47,6 +48,12 @@ namespace RangerNet
             string line;
             while (queue.TryDequeue(out line))
             {
+                //连不上或已断线：移除自己，主页再次加载时重新连接
+                if (line == null)
+                {
+                    Destroy(gameObject);
+                    return;
+                }
                 RangerHandle.Handle(JsonConvert.DeserializeObject<RangerMessage>(line));
             }
         }
