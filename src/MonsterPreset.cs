@@ -24,8 +24,11 @@ public class MonsterPreset : MonoBehaviour
 		transform.position = Vector3.MoveTowards(transform.position, target, speed * Time.deltaTime);
 		if (Vector3.Distance(transform.position, target) < 0.01f && ++step == route.Count - 1)
 		{
-			//走到终点，减血
-			gameControl.BloodLoss(CampType);
+			//走到终点，减血；竞技中对手一方的失血由对手客户端的SynchronousBlood同步
+			if (CampType == CampType.玩家 || GlobalManager.gameMode != GameMode.竞技)
+			{
+				gameControl.BloodLoss(CampType);
+			}
 			gameControl.RemoveMonsters(monsterID);
 		}
 	}

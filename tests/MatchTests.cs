@@ -50,14 +50,16 @@ public class MatchTests : GameTest
     }
 
     [Fact]
-    public void MatchedRivalsSeeEachOthersFormationScrollsElementAndLivesAndALeaveIsAVictory()
+    public void MatchedRivalsSeeEachOthersFormationScrollsElementBossAndLivesAndALeaveIsAVictory()
     {
         WriteSave("UserData.json", new UserData { Novice = 2, NoviceCouresPlay = 0, CurrentGameFormation = GameFormation.山型阵, EquiScrollID = new[] { 1, 2, 3, 4 }, EquiScrollNumber = new[] { 1, 0, 2, 0 } });
+        // The rival queues first and so is the master: its first boss roll arrives before this client's first wave.
+        using var client = Rival();
         Load("HomePageScene");
         Frames(2);
         Find<NetworkController>().QueueUp(0);
-        using var client = Rival();
         Assert.Equal(2, Receive("matched")["players"].Count());
+        Send(new { cmd = "rpc", rpc = "RandomMonster", target = 1, args = Args(1) });
 
         Until(() => Find<GameControl>()?.playerController.battleGridPresets.Count == 30, sleep: 5);
         var gc = Find<GameControl>();
@@ -72,6 +74,13 @@ public class MatchTests : GameTest
         Send(new { cmd = "rpc", rpc = "SynchronousBlood", target = 1, args = Args(-1) });
         var cc = gc.computerController;
         Until(() => FullHearts(cc) == 2, sleep: 5);
+        cc.AddMonster(UnitCategory.喽啰, 1, 0, false);
+        var unit = gc.monsterPresets.Last();
+        (unit.step, unit.transform.position) = (cc.route.Count - 2, cc.route.Last().position);
+        Frames(1);
+        Assert.True(unit == null);
+        Assert.Equal("寒冰领主  ", gc.gameUIController.gemTextBoss.text);
+        Assert.StartsWith("00:2", gc.gameUIController.gemTextTime.text);
         Assert.Equal("犄角阵", cc.monsterPath.sprite.name);
         Assert.Equal(Consts.HornArray.Select(i => cc.battleGridPresets[i].transform), cc.route);
         var element = cc.FindGround(7).elementPreset;
@@ -85,6 +94,11 @@ public class MatchTests : GameTest
 
         gc.BloodLoss(CampType.玩家);
         Assert.Equal(new object[] { -1 }, ReadArgs((string)Receive("rpc", "SynchronousBlood")["args"]));
+        GlobalManager.gameMode = GameMode.大乱斗;
+        gc.Create(1, 101, CampType.玩家);
+        GlobalManager.gameMode = GameMode.竞技;
+        gc.Create(3, 102, CampType.玩家);
+        Assert.Equal(3, (int)Receive("element")["element"]["battleGridID"]);
         Send(new { cmd = "leave" });
         var end = gc.gameUIController.gameEndPanel;
         Until(() => end.gameObject.activeSelf, sleep: 5);

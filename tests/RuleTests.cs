@@ -138,6 +138,7 @@ public class RuleTests : GameTest
     public void BattleMessagesWaitForTheBattleSceneAndClearCacheDropsThem()
     {
         var cc = StartGame().computerController;
+        GlobalManager.gameMode = GameMode.竞技;
         var blood = new RangerMessage { cmd = "rpc", rpc = "SynchronousBlood", args = Args(-1) };
         RangerHandle.Handle(blood);
         Assert.Equal(3, FullHearts(cc));

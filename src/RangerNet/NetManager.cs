@@ -45,6 +45,11 @@ namespace RangerNet
 
         void Update()
         {
+            //战斗中重放还在等待的消息
+            if (RangerHandle.isInBattleScene)
+            {
+                RangerNetwork.JoinBattleScene();
+            }
             string line;
             while (queue.TryDequeue(out line))
             {

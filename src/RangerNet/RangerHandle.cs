@@ -24,7 +24,8 @@ namespace RangerNet
                 NetworkController.networkController.EnterGame();
                 return;
             }
-            if (!isInBattleScene)
+            //首波的monsterData就绪前，RandomMonster也要等待（GetBossInformation要用它）
+            if (!isInBattleScene || (message.rpc == "RandomMonster" && PresetControl.pc.gc.monsterData == null))
             {
                 cache.Add(message);
                 return;
@@ -68,7 +69,7 @@ namespace RangerNet
                     gc.GetBossInformation((int)args[0]);
                     break;
                 case "SynchronousBlood":
-                    gc.computerController.BloodLoss((int)args[0]);
+                    gc.BloodLoss(CampType.电脑, (int)args[0]);
                     break;
                 case "CollaborationFailed":
                     gc.GameFailure();

@@ -94,7 +94,7 @@ namespace RangerNet
 
         private static void SendElement(string cmd, int battleGridID, int elementID, CampType campType)
         {
-            if (room != null)
+            if (room != null && PresetControl.pc.gc.NoticeOrNot())
             {
                 Send(new RangerMessage { cmd = cmd, target = CustomTarget.Othter, element = new ElementDataEstablish { UserID = userID, battleGridID = battleGridID, elementID = elementID, campType = campType, ViewCategory = ViewCategory.镜像 } });
             }
