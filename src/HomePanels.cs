@@ -147,6 +147,15 @@ public class CombatRewardPanel : MonoBehaviour
 public class CombatPanel : MonoBehaviour
 {
     public List<ModeCombat> modes;
+
+    //单人模式：新开一局，或继续存档记录的一局（没有记录时新开）
+    public void SingleGame(bool isContinue, CallCreateCategory callCreateCategory)
+    {
+        GlobalManager.roomMode = RoomMode.单人;
+        GlobalManager.gameMode = 0;
+        GlobalManager.ReplicaModeDataPar = new ReplicaModeData { IsContinuePar = isContinue, RecordDataPar = isContinue ? GlobalManager.getUserData().RecordData : null, CallCreateCategoryPar = callCreateCategory };
+        GlobalManager.loadSceneLoading("GameScene");
+    }
 }
 
 public class ModeCombat : MonoBehaviour

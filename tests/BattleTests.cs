@@ -26,13 +26,17 @@ public class BattleTests : GameTest
     }
 
     [Fact]
-    public void ContinuedRunPutsTheRecordedElementsBackWithTowersByTheCurrentChoice()
+    public void ContinuingFromTheHomePagePutsTheSavedRunsElementsBackWithTowersByTheCurrentChoice()
     {
-        GlobalManager.MagicTowerChoiceIds = new[] { 1, 0 };
-        Continue(3, new ElementPlace { GroundID = 1, ElementID = 104 }, new ElementPlace { GroundID = 3, ElementID = 201, ElfGroupID = 1, SameGroupIDS = new[] { 201, 202 } });
-        GlobalManager.ReplicaModeDataPar.RecordDataPar.Level = 2;
-        var gc = StartGame();
+        WriteSave("UserData.json", new UserData { MagicTowerChoiceIds = new[] { 1, 0 }, RecordData = new RecordData { Wave = 3, Level = 2, ElementIDs = new List<ElementPlace> {
+            new ElementPlace { GroundID = 1, ElementID = 104 }, new ElementPlace { GroundID = 3, ElementID = 201, ElfGroupID = 1, SameGroupIDS = new[] { 201, 202 } } } } });
+        Load("HomePageScene");
+        (GlobalManager.roomMode, GlobalManager.gameMode) = (RoomMode.匹配, GameMode.竞技);
+        Find<CombatPanel>().SingleGame(true, CallCreateCategory.精灵创建);
+        Frames(1);
+        var gc = Find<GameControl>();
         var pc = gc.playerController;
+        Assert.Equal((NetworkingStatus.单机, (GameMode)0, "精灵创建"), (GlobalManager.networkingStatus, GlobalManager.gameMode, gc.gameUIController.playerPanel.summon.text));
         Assert.Equal(new[] { 104, 202 }, pc.elementPresets.Select(e => e.elementID));
         Assert.Equal(new[] { pc.FindGround(1), pc.FindGround(3) }, pc.elementPresets.Select(e => e.battleGridPreset));
         Assert.Equal("第4波", gc.waveText.text);
