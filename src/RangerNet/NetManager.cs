@@ -46,7 +46,7 @@ namespace RangerNet
         void Update()
         {
             //战斗中重放还在等待的消息
-            if (RangerHandle.isInBattleScene)
+            if (RangerHandle.isInBattleScene && RangerHandle.cache.Count > 0)
             {
                 RangerNetwork.JoinBattleScene();
             }
