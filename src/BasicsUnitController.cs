@@ -64,7 +64,8 @@ public class BasicsUnitController : MonoBehaviour
 		{
 			return;
 		}
-		MonsterData md = GameData.getSingleData<MonsterData>(id);
+		//本波放大后的数据在gameControl.monsterData中
+		MonsterData md = gameControl.monsterData?.ID == id ? gameControl.monsterData : GameData.getSingleData<MonsterData>(id);
 		int[] row = category == UnitCategory.喽啰 ? md.Freak : category == UnitCategory.精英 ? md.Elite : md.Boss;
 		MonsterProperties mp = new MonsterProperties { HP = row[0], Speed = row[1] };
 		MonsterPreset unit = Instantiate(gameControl.monster);

@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using RangerNet;
+using Newtonsoft.Json;
 
 public class GameControl : MonoBehaviour
 {
@@ -517,6 +518,8 @@ public class GameControl : MonoBehaviour
 		{
 			return;
 		}
+		//放大的是表行的副本，共享的数据表不变
+		monsterData = JsonConvert.DeserializeObject<MonsterData>(JsonConvert.SerializeObject(monsterData));
 
 		// Scale factor grows by 0.2 for each wave past the table. Example: the third wave past the
 		// end has limitWave 3 and n = 1.6, so a Freak[0] of 10 becomes 16.

@@ -79,25 +79,21 @@ public class BattleTests : GameTest
     [Fact]
     public void PastTheTableTheLastFiveRowsCycleScaledByTheWavesPastIt()
     {
-        var rows = GameData.getAllData<MonsterData>();
-        var hp = rows.Select(r => new[] { r.Freak[0], r.Elite[0], r.Boss[0] }).ToList();
-        try
-        {
-            Continue(10);
-            var gc = StartGame(.5f);
-            Frames(3, .5f);
-            Assert.Equal("第11波", gc.waveText.text);
-            Assert.Equal((7f, 120f), (gc.monsterPresets.Last().Life, gc.monsterPresets.Last().speed));
-            GameControl.wave = 14;
-            gc.limitWave = 4;
-            gc.cms = CreateMonsterState.获取数据;
-            Frames(4, .5f);
-            Assert.Equal(60f, gc.monsterPresets.Last().Life);
-        }
-        finally
-        {
-            for (int i = 0; i < rows.Count; i++) (rows[i].Freak[0], rows[i].Elite[0], rows[i].Boss[0]) = (hp[i][0], hp[i][1], hp[i][2]);
-        }
+        Continue(10);
+        var gc = StartGame(.5f);
+        Frames(3, .5f);
+        Assert.Equal("第11波", gc.waveText.text);
+        Assert.Equal((7f, 120f), (gc.monsterPresets.Last().Life, gc.monsterPresets.Last().speed));
+        GameControl.wave = 14;
+        gc.limitWave = 4;
+        gc.cms = CreateMonsterState.获取数据;
+        Frames(4, .5f);
+        Assert.Equal(60f, gc.monsterPresets.Last().Life);
+        // Wave 16 uses wave 11's row again: 6 scaled by 2.2, not wave 11's 7 scaled again.
+        gc.cms = CreateMonsterState.获取数据;
+        Frames(4, .5f);
+        Assert.Equal(13f, gc.monsterPresets.Last().Life);
+        Assert.Equal(6, GameData.getSingleData<MonsterData>(6).Freak[0]);
     }
 
     [Fact]
