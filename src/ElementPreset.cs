@@ -58,7 +58,7 @@ public class ElementPreset : MonoBehaviour
 		}
 		attackTime = 0f;
 		var unit = gameControl.GetTheMonster(AttackStrategy.前排, CampType);
-		//没有目标时返回的替身不在场景中
+		//没有目标时返回空
 		if (unit == null)
 		{
 			return;

@@ -765,15 +765,14 @@ public class GameControl : MonoBehaviour
 	/// <returns></returns>
 	public MonsterPreset GetTheMonster(AttackStrategy attackStrategy, CampType campType)
 	{
-		// The starting value is a component made with new, not a scene unit. If no unit beats the
-		// starting thresholds, for example every Life is 0 or less under the strong-enemy rule,
-		// the caller gets this object instead of null.
-		MonsterPreset monsterPreset = new MonsterPreset();
+		// If no unit beats the starting thresholds, for example every Life is 0 or less under the
+		// strong-enemy rule, the caller gets null.
+		MonsterPreset monsterPreset = null;
 		//获取阵营腿集合
 		List<MonsterPreset> monsterPresets = GetMonsterCollection(campType);
 		if (monsterPresets != null && monsterPresets.Count > 0)
 		{
-			int a = 0;
+			int a = -1;
 			//存储攻击间隔
 			float b = 0f;
             switch (attackStrategy)

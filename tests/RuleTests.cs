@@ -14,6 +14,7 @@ public class RuleTests : GameTest
         Assert.Null(gc.GetTheMonster(AttackStrategy.前排, CampType.玩家));
         for (int i = 0; i < 3; i++) gc.CreatingMonsters(UnitCategory.喽啰, 1);
         var u = gc.monsterPresets.ToArray();
+        Assert.Same(u[0], gc.GetTheMonster(AttackStrategy.前排, CampType.玩家));
         (u[0].step, u[0].Life, u[0].transform.position) = (1, 5, route[1].position);
         (u[1].step, u[1].Life, u[1].transform.position) = (1, 3, route[1].position + new Vector3(0, -50));
         u[2].Life = 9;
