@@ -181,7 +181,7 @@ public class GameControl : MonoBehaviour
 	private List<MonsterPreset> GetCampMonsters(CampType campType)
 	{
 		// The same buffer list is reused on every call, so a caller holding the result sees it
-		// change on the next call. In co-op, a universal unit in this camp is added twice.
+		// change on the next call.
 		currentMonsterPresets.Clear();
 		foreach (var item in monsterPresets)
 		{
@@ -191,7 +191,7 @@ public class GameControl : MonoBehaviour
 			}
 
 			//协作模式通用怪物也放入
-			if (GlobalManager.gameMode == GameMode.协作)
+			else if (GlobalManager.gameMode == GameMode.协作)
 			{
 				if (item.isUniversal)
 				{
