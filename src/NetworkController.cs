@@ -54,7 +54,7 @@ public class NetworkController : RangerMonoBehaviour
                 break;
             case 2:
                 GlobalManager.gameMode = GameMode.大乱斗;
-                RangerNetwork.StartMatchGame(3);
+                RangerNetwork.StartMatchGame((int)GameMode.大乱斗);
                 break;
         }
     }
