@@ -179,9 +179,8 @@ public class HomePageUIController : MonoBehaviour
             }
             else
             {
-                int intTime = int.Parse(time.ToString());
                 //如果签到时间小于当前时间，每天只能签到一次
-                if (userData.SignInTime < intTime)
+                if (userData.SignInTime < time)
                 {
                     signInPanel.OpenPanel();
                 }
