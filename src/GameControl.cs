@@ -457,8 +457,8 @@ public class GameControl : MonoBehaviour
 	private void MonsterCalc()
 	{
 		freakNumber = 0;
-        eliteNumber = default;
-        bossNumber = default;
+        eliteNumber = 0;
+        bossNumber = 0;
         monsterDelay = 0f;
         monsterInterVal = 0f;
         //波数表现
@@ -1235,16 +1235,12 @@ public class GameControl : MonoBehaviour
 		ElementPreset elementPreset1 = Instantiate(elementPreset);
 		elementPreset1.transform.SetParent(gameUIController.transform, false);
 
-		ElementPreset elementPreset2 = elementPreset1.GetComponent<ElementPreset>();
-		if (elementPreset2 != null)
-		{
-			elementPreset2.ElemSetData(elementID, campType);
-			elementPreset2.guic = gameUIController;
-			elementPreset2.gameControl = this;
-			elementPreset2.gameUIController = gameUIController;
-			elementPreset2.computerController = computerController;
-			elementPreset2.InitialDisplay();
-		}
+		elementPreset1.ElemSetData(elementID, campType);
+		elementPreset1.guic = gameUIController;
+		elementPreset1.gameControl = this;
+		elementPreset1.gameUIController = gameUIController;
+		elementPreset1.computerController = computerController;
+		elementPreset1.InitialDisplay();
 		BasicsUnitController buc = GetUnitController(campType);
 		if (buc != null)
 		{
@@ -1266,12 +1262,12 @@ public class GameControl : MonoBehaviour
 					//这种替换不是在服务器中存在的，而是客户端单次存在的，所以并不影响服务器的数据
 					if (campType == CampType.电脑 && GlobalManager.gameMode == GameMode.竞技)
 					{
-						elementPreset2.transform.Rotate(new Vector3(180, 0));
+						elementPreset1.transform.Rotate(new Vector3(180, 0));
 					}
 					buc.AddElement(elementPreset1);
 				}
 			}
-			return elementPreset2;
+			return elementPreset1;
 		}
 		return null;
     }
@@ -1370,11 +1366,10 @@ public class GameControl : MonoBehaviour
 			if (item.monsterID == id)
 			{
 				//删除物体
-				var a = item;
 				// Removing from the list during foreach is allowed here only because the loop
 				// breaks right after.
-				monsterPresets.Remove(a);
-				Destroy(a.gameObject);
+				monsterPresets.Remove(item);
+				Destroy(item.gameObject);
 				
 				break;
 			}
@@ -1516,13 +1511,11 @@ public class GameControl : MonoBehaviour
         switch (campType)
         {
             case CampType.玩家:
-				List<BattleGridPreset> battleGridPresets = new List<BattleGridPreset>();
 				foreach (var item in playerController.battleGridPresets)
 				{
 					if (item.elementPreset == null && item.isOpen)
 					{
 						isCount++;
-						battleGridPresets.Add(item);
 					}
 				}
 				//当拖拽的方块为空地时，留一个空位
