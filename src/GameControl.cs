@@ -1079,10 +1079,10 @@ public class GameControl : MonoBehaviour
 			// never completes.
 			if (operList.Count == item.CompositionFormulaID.Length)
 			{
-				var assortFlowerNum = item.SyntheticMagicTowerID[GlobalManager.MagicTowerChoiceIds[item.ID - 1]];
-				if (!elementIDs.Contains(assortFlowerNum))
+				var magicTowerID = item.SyntheticMagicTowerID[GlobalManager.MagicTowerChoiceIds[item.ID - 1]];
+				if (!elementIDs.Contains(magicTowerID))
 				{
-					elementIDs.Add(assortFlowerNum);
+					elementIDs.Add(magicTowerID);
 				}
 			}
 			operList.Clear();
@@ -1462,10 +1462,10 @@ public class GameControl : MonoBehaviour
 	public List<BattleGridPreset> GetAroundRoad(BattleGridPreset battleGridPreset, CampType campType, bool corner = true)
 	{
 		List<BattleGridPreset> battleGridPresets = new List<BattleGridPreset>();
-		List<BattleGridPreset> result = GetUnitController(campType).battleGridPresets;
-		if (result != null && result.Count > 0)
+		List<BattleGridPreset> campGridPresets = GetUnitController(campType).battleGridPresets;
+		if (campGridPresets != null && campGridPresets.Count > 0)
 		{
-			foreach (var item in result)
+			foreach (var item in campGridPresets)
 			{
 				if ((item.hID == battleGridPreset.hID) && (item.wID == battleGridPreset.wID - 1) && !item.isOpen)
 				{
@@ -1590,22 +1590,22 @@ public class GameControl : MonoBehaviour
 
 	public List<int> RandomSort(List<int> ids)
     {
-		List<int> Pend = new List<int>();
+		List<int> sortedIDs = new List<int>();
 		int i = 0;
 		// Draws until the list is empty: n-- cancels the increment and the inner return ends the
 		// loop. The input list is emptied as it goes.
 		for (int n = 0; n < ids.Count; n++)
 		{
 			i = UnityEngine.Random.Range(0, ids.Count);
-			Pend.Add(ids[i]);
+			sortedIDs.Add(ids[i]);
 			ids.Remove(ids[i]);
 			n--;
 			if (ids.Count == 0)
             {
-				return Pend;
+				return sortedIDs;
 			}
 		}
-		return Pend;
+		return sortedIDs;
 	}
 
 	public bool PlaySound()
