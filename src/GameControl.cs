@@ -1369,6 +1369,12 @@ public class GameControl : MonoBehaviour
 				// Removing from the list during foreach is allowed here only because the loop
 				// breaks right after.
 				monsterPresets.Remove(item);
+				//走到终点的首领也不再存在，首领波可以结束
+				if (item.UnitCategory == UnitCategory.首领)
+				{
+					GetUnitController(item.CampType).currentBossExistence = false;
+					ChangeStrangeState();
+				}
 				Destroy(item.gameObject);
 				
 				break;

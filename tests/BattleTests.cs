@@ -44,7 +44,7 @@ public class BattleTests : GameTest
     }
 
     [Fact]
-    public void WavesSpawnFromTheTableAndABossWaveWaitsForItsBossToDie()
+    public void WavesSpawnFromTheTableAndABossWaveWaitsUntilItsBossIsKilledOrGetsThrough()
     {
         var gc = StartGame(.5f);
         Assert.Equal("第1波", gc.waveText.text);
@@ -74,6 +74,14 @@ public class BattleTests : GameTest
         Assert.Contains(GameData.getAllData<BossData>(), b => b.Title + "  " == guic.gemTextBoss.text);
         Frames(1, .5f);
         Assert.Equal("00:29", guic.gemTextTime.text);
+
+        Continue(4);
+        gc = StartGame(.5f);
+        Frames(8, .5f);
+        boss = gc.monsterPresets.Single();
+        (boss.step, boss.transform.position) = (boss.route.Count - 2, boss.route.Last().position);
+        Frames(3, .5f);
+        Assert.Equal((2, "第6波"), (FullHearts(gc.playerController), gc.waveText.text));
     }
 
     [Fact]
