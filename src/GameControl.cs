@@ -510,7 +510,7 @@ public class GameControl : MonoBehaviour
 			// wave % 5. Example with 30 rows: wave 31 uses row 26, wave 34 uses row 29, but wave
 			// 35 gives 30 - 5 + 0 = 25.
 			int wav = monsterDatas.Count - 5 + (wave % 5);
-			limitWave++;
+			limitWave = wave - monsterDatas.Count;
 			monsterData = monsterDatas.FirstOrDefault(a => a.ID == wav);
 		}
 

@@ -92,10 +92,10 @@ public class BattleTests : GameTest
         Frames(3, .5f);
         Assert.Equal("第11波", gc.waveText.text);
         Assert.Equal((7f, 120f), (gc.monsterPresets.Last().Life, gc.monsterPresets.Last().speed));
-        GameControl.wave = 14;
-        gc.limitWave = 4;
-        gc.cms = CreateMonsterState.获取数据;
-        Frames(4, .5f);
+        // A run continued at wave 15 is scaled by the five waves past the table, like an unbroken one.
+        Continue(14);
+        gc = StartGame(.5f);
+        Frames(3, .5f);
         Assert.Equal(60f, gc.monsterPresets.Last().Life);
         // Wave 16 uses wave 11's row again: 6 scaled by 2.2, not wave 11's 7 scaled again.
         gc.cms = CreateMonsterState.获取数据;
