@@ -234,9 +234,9 @@ public class GameControl : MonoBehaviour
 		{
 			wave = 0;
 			limitWave = 0;
-			// When continuing a saved run, the wave counter resumes from the record. The next
-			// MonsterCalc then increments it before the wave is used.
-			if (GlobalManager.ReplicaModeDataPar.IsContinuePar)
+			// When continuing a saved single-player run, the wave counter resumes from the record.
+			// The next MonsterCalc then increments it before the wave is used.
+			if (GlobalManager.roomMode == RoomMode.单人 && GlobalManager.ReplicaModeDataPar.IsContinuePar)
 			{
                 RecordData recordDataPar = GlobalManager.ReplicaModeDataPar.RecordDataPar;
                 if (recordDataPar != null)
@@ -269,10 +269,10 @@ public class GameControl : MonoBehaviour
 	{
 		callLevel = 0;
 		//存在召唤数值记录，计时才存入
-		if (GlobalManager.ReplicaModeDataPar.RecordDataPar != null)
+		if (GlobalManager.roomMode == RoomMode.单人 && GlobalManager.ReplicaModeDataPar.RecordDataPar != null)
 		{
-			// Summon level is taken from any existing record, even when the run is not marked to
-			// continue.
+			// In single play the summon level is taken from any existing record, even when the run
+			// is not marked to continue.
 			callLevel = GlobalManager.ReplicaModeDataPar.RecordDataPar.Level;
 		}			
 
@@ -474,13 +474,14 @@ public class GameControl : MonoBehaviour
 			return;
 		}
 
-		// Wave 1, 6, 11 and so on open a five-wave block. The map is recorded before the boss
-		// roll, so the saved layout is the one from the previous wave.
+		// Wave 1, 6, 11 and so on open a five-wave block. In single play the map is recorded before
+		// the boss roll, so the saved layout is the one from the previous wave.
 		if (wave % 5 == 1)
 		{
             //召唤一次BOOSS
             //记录前一波数的地图数据
-            GlobalManager.RecordElementPlaceData(playerController);
+            if (GlobalManager.roomMode == RoomMode.单人)
+                GlobalManager.RecordElementPlaceData(playerController);
             RandomBoss();
 		}
 

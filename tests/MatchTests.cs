@@ -52,7 +52,10 @@ public class MatchTests : GameTest
     [Fact]
     public void MatchedRivalsSeeEachOthersFormationScrollsElementBossAndLivesAndALeaveIsAVictory()
     {
-        WriteSave("UserData.json", new UserData { Novice = 2, NoviceCouresPlay = 0, CurrentGameFormation = GameFormation.山型阵, EquiScrollID = new[] { 1, 2, 3, 4 }, EquiScrollNumber = new[] { 1, 0, 2, 0 } });
+        WriteSave("UserData.json", new UserData { Novice = 2, NoviceCouresPlay = 0, CurrentGameFormation = GameFormation.山型阵, EquiScrollID = new[] { 1, 2, 3, 4 }, EquiScrollNumber = new[] { 1, 0, 2, 0 }, RecordData = new RecordData { Wave = 12 } });
+        // A single-player run was continued before this match: the match starts anew and keeps the saved run.
+        Continue(12);
+        GlobalManager.ReplicaModeDataPar.RecordDataPar.Level = 3;
         // The rival queues first and so is the master: its first boss roll arrives before this client's first wave.
         using var client = Rival();
         Load("HomePageScene");
@@ -74,6 +77,7 @@ public class MatchTests : GameTest
         Send(new { cmd = "rpc", rpc = "SynchronousBlood", target = 1, args = Args(-1) });
         var cc = gc.computerController;
         Until(() => FullHearts(cc) == 2, sleep: 5);
+        Assert.Equal(("第1波", "0", 12), (gc.waveText.text, gc.gameUIController.playerPanel.level.text, Saved().RecordData.Wave));
         cc.AddMonster(UnitCategory.喽啰, 1, 0, false);
         var unit = gc.monsterPresets.Last();
         (unit.step, unit.transform.position) = (cc.route.Count - 2, cc.route.Last().position);
