@@ -233,7 +233,6 @@ public class GameControl : MonoBehaviour
 		if (isZero)
 		{
 			wave = 0;
-			limitWave = 0;
 			// When continuing a saved single-player run, the wave counter resumes from the record.
 			// The next MonsterCalc then increments it before the wave is used.
 			if (GlobalManager.roomMode == RoomMode.单人 && GlobalManager.ReplicaModeDataPar.IsContinuePar)
