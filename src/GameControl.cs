@@ -772,38 +772,38 @@ public class GameControl : MonoBehaviour
 		List<MonsterPreset> monsterPresets = GetMonsterCollection(campType);
 		if (monsterPresets != null && monsterPresets.Count > 0)
 		{
-			int a = -1;
+			int frontStep = -1;
 			//存储攻击间隔
-			float b = 0f;
+			float best = 0f;
             switch (attackStrategy)
             {
                 case AttackStrategy.前排:
                     foreach (var item in monsterPresets)
                     {
                         //若之前记录的路线为小于后者 则攻击路线大的 若相同则判断间隔
-                        if (item.step > a)
+                        if (item.step > frontStep)
                         {
-                            a = item.step;
+                            frontStep = item.step;
                             if (item.step + 1 < item.route.Count)
                             {
-                                b = Vector3.Distance(item.transform.position, item.route[item.step + 1].transform.position);
+                                best = Vector3.Distance(item.transform.position, item.route[item.step + 1].transform.position);
                             }
                             monsterPreset = item;
                         }
                         //路线间隔判断间距
-                        if (item.step == a)
+                        if (item.step == frontStep)
                         {
 							//防止临界时报错
-							a = item.step;
+							frontStep = item.step;
 							if (item.step + 1 < item.route.Count)
 							{
-								float c = Vector3.Distance(item.transform.position, item.route[item.step + 1].transform.position);
-								// After a higher step is found, b holds that unit's distance. Only
+								float distance = Vector3.Distance(item.transform.position, item.route[item.step + 1].transform.position);
+								// After a higher step is found, best holds that unit's distance. Only
 								// a strictly smaller distance replaces it, so on an exact tie the
 								// earlier unit stays.
-								if (c < b)
+								if (distance < best)
 								{
-									b = c;
+									best = distance;
 									monsterPreset = item;
 								}
 							}
@@ -815,16 +815,15 @@ public class GameControl : MonoBehaviour
                 case AttackStrategy.强敌:
                     foreach (var item in monsterPresets)
                     {
-                        if (item.Life > b)
+                        if (item.Life > best)
                         {
-							b = item.Life;
+							best = item.Life;
 							monsterPreset = item;
                         } 
                     } 
                     break;
                 case AttackStrategy.随机:
-					a = UnityEngine.Random.Range(0, monsterPresets.Count);
-					monsterPreset = monsterPresets[a]; 
+					monsterPreset = monsterPresets[UnityEngine.Random.Range(0, monsterPresets.Count)]; 
 					break;                   
             }
 			return monsterPreset;
