@@ -509,9 +509,9 @@ public class GameControl : MonoBehaviour
 			// Past the last configured wave, the last five table rows repeat in a cycle keyed by
 			// wave % 5. Example with 30 rows: wave 31 uses row 26, wave 34 uses row 29, but wave
 			// 35 gives 30 - 5 + 0 = 25.
-			int wav = monsterDatas.Count - 5 + (wave % 5);
+			int rowID = monsterDatas.Count - 5 + (wave % 5);
 			limitWave = wave - monsterDatas.Count;
-			monsterData = monsterDatas.FirstOrDefault(a => a.ID == wav);
+			monsterData = monsterDatas.FirstOrDefault(a => a.ID == rowID);
 		}
 
 		if (monsterData == null)
@@ -1017,9 +1017,9 @@ public class GameControl : MonoBehaviour
 		foreach (var item in eIds)
 		{
 			var colCount = 0;
-			foreach (var kem in eIds)
+			foreach (var other in eIds)
 			{
-				if (item == kem)
+				if (item == other)
 				{
 					colCount++;
 				}
@@ -1029,25 +1029,25 @@ public class GameControl : MonoBehaviour
 			// ID is added only once, however many copies trigger it.
 			if (colCount >= 2)
 			{
-				var esd = GameData.getSingleData<ElementData>(item);
-				var easd = elementDatas.FirstOrDefault(a => a.Level == (esd.Level + 1) && a.Element == 0 && a.ElementSystem[0] == esd.ElementSystem[0]);
-				if (easd != null)
+				var itemData = GameData.getSingleData<ElementData>(item);
+				var higherData = elementDatas.FirstOrDefault(a => a.Level == (itemData.Level + 1) && a.Element == 0 && a.ElementSystem[0] == itemData.ElementSystem[0]);
+				if (higherData != null)
 				{
-					if (!elementIDs.Contains(easd.ID))
+					if (!elementIDs.Contains(higherData.ID))
 					{
-						elementIDs.Add(easd.ID);
+						elementIDs.Add(higherData.ID);
 					}
 				}
 			}
 			if (colCount == 3)
 			{			
-				var esd = GameData.getSingleData<ElementData>(item);
-				var easd = elementDatas.FirstOrDefault(a => a.Level == (esd.Level + 2) && a.Element == 0 && a.ElementSystem[0] == esd.ElementSystem[0]);
-				if (easd != null)
+				var itemData = GameData.getSingleData<ElementData>(item);
+				var higherData = elementDatas.FirstOrDefault(a => a.Level == (itemData.Level + 2) && a.Element == 0 && a.ElementSystem[0] == itemData.ElementSystem[0]);
+				if (higherData != null)
 				{
-					if (!elementIDs.Contains(easd.ID))
+					if (!elementIDs.Contains(higherData.ID))
 					{
-						elementIDs.Add(easd.ID);
+						elementIDs.Add(higherData.ID);
 					}
 				}
 			}
@@ -1056,27 +1056,27 @@ public class GameControl : MonoBehaviour
 
 		//低概率抛出合成元素
 		List<FormulaData> FormulaDatas = GameData.getAllData<FormulaData>();
-		List<int> operList = new List<int>();
+		List<int> matchedIDs = new List<int>();
 
 		foreach (var item in FormulaDatas)
 		{
-			foreach (var kem in item.CompositionFormulaID)
+			foreach (var componentID in item.CompositionFormulaID)
 			{
-				foreach (var jem in eIds)
+				foreach (var id in eIds)
 				{
-					if (kem == jem)
+					if (componentID == id)
 					{
-						if (!operList.Contains(jem))
+						if (!matchedIDs.Contains(id))
 						{
-							operList.Add(jem);
+							matchedIDs.Add(id);
 						}
 					}
 				}
 			}
 			// A formula counts as complete when every distinct component ID appears among the
-			// summoned IDs. operList holds unique matches, so a formula that repeats a component
+			// summoned IDs. matchedIDs holds unique matches, so a formula that repeats a component
 			// never completes.
-			if (operList.Count == item.CompositionFormulaID.Length)
+			if (matchedIDs.Count == item.CompositionFormulaID.Length)
 			{
 				var magicTowerID = item.SyntheticMagicTowerID[GlobalManager.MagicTowerChoiceIds[item.ID - 1]];
 				if (!elementIDs.Contains(magicTowerID))
@@ -1084,7 +1084,7 @@ public class GameControl : MonoBehaviour
 					elementIDs.Add(magicTowerID);
 				}
 			}
-			operList.Clear();
+			matchedIDs.Clear();
 		}
 
 
