@@ -961,9 +961,8 @@ public class GameControl : MonoBehaviour
 				level++;
 				if (probability >= rollTheDice)
 				{
-					var collection = elementDatas.FirstOrDefault(
-					a => a.Level == level && a.Element == 0 && a.ElementSystem.Contains(elementType)).ID;
-					idCollections.Add(collection);
+					idCollections.Add(elementDatas.FirstOrDefault(
+					a => a.Level == level && a.Element == 0 && a.ElementSystem.Contains(elementType)).ID);
 					// Level and probability are reset before the break, because both carry over
 					// into the next crystal.
 					level = 0;
