@@ -1230,42 +1230,42 @@ public class GameControl : MonoBehaviour
 	/// <returns></returns>
 	public ElementPreset CreateElement(int battleGridID, int elementID, CampType campType = CampType.电脑)
 	{
-		ElementPreset elementPreset1 = Instantiate(elementPreset);
-		elementPreset1.transform.SetParent(gameUIController.transform, false);
+		ElementPreset element = Instantiate(elementPreset);
+		element.transform.SetParent(gameUIController.transform, false);
 
-		elementPreset1.ElemSetData(elementID, campType);
-		elementPreset1.guic = gameUIController;
-		elementPreset1.gameControl = this;
-		elementPreset1.gameUIController = gameUIController;
-		elementPreset1.computerController = computerController;
-		elementPreset1.InitialDisplay();
+		element.ElemSetData(elementID, campType);
+		element.guic = gameUIController;
+		element.gameControl = this;
+		element.gameUIController = gameUIController;
+		element.computerController = computerController;
+		element.InitialDisplay();
 		BasicsUnitController buc = GetUnitController(campType);
 		if (buc != null)
 		{
-			BattleGridPreset battleGridPreset1 = buc.FindGround(battleGridID);
+			BattleGridPreset grid = buc.FindGround(battleGridID);
 			// A closed or missing cell leaves the new element under the UI root and not linked to
 			// any grid, but it is still returned.
-			if (battleGridPreset1 != null && battleGridPreset1.isOpen)
+			if (grid != null && grid.isOpen)
 			{
 				//存在则打破原本关系，重新连接
-				if (battleGridPreset1.elementPreset != null)
+				if (grid.elementPreset != null)
 				{
-					battleGridPreset1.elementPreset.RemoveDestroy();
+					grid.elementPreset.RemoveDestroy();
 				}
 				//不存在则直接连接
-				if (battleGridPreset1.elementPreset == null)
+				if (grid.elementPreset == null)
 				{
-					battleGridPreset1.AddElement(elementPreset1);
-					elementPreset1.transform.SetParent(battleGridPreset1.transform, false);
+					grid.AddElement(element);
+					element.transform.SetParent(grid.transform, false);
 					//这种替换不是在服务器中存在的，而是客户端单次存在的，所以并不影响服务器的数据
 					if (campType == CampType.电脑 && GlobalManager.gameMode == GameMode.竞技)
 					{
-						elementPreset1.transform.Rotate(new Vector3(180, 0));
+						element.transform.Rotate(new Vector3(180, 0));
 					}
-					buc.AddElement(elementPreset1);
+					buc.AddElement(element);
 				}
 			}
-			return elementPreset1;
+			return element;
 		}
 		return null;
     }
@@ -1301,13 +1301,13 @@ public class GameControl : MonoBehaviour
 				return null;
             }
 
-			BattleGridPreset battleGridPreset1 = buc.FindGround(battleGridID);
-			if (battleGridPreset1 != null && battleGridPreset1.elementPreset != null && battleGridPreset1.isOpen)
+			BattleGridPreset grid = buc.FindGround(battleGridID);
+			if (grid != null && grid.elementPreset != null && grid.isOpen)
 			{
-				ElementPreset ElementPreset1 = battleGridPreset1.elementPreset;
-				buc.RemElement(ElementPreset1);
-				battleGridPreset1.RemElement();
-				return ElementPreset1;
+				ElementPreset element = grid.elementPreset;
+				buc.RemElement(element);
+				grid.RemElement();
+				return element;
 			}
 		}
         return null;
