@@ -1139,10 +1139,10 @@ public class GameControl : MonoBehaviour
     /// 判断是否是节点
     /// </summary>
     /// <param name="id"></param>
-    /// <param name="set"></param>
+    /// <param name="current"></param>
     /// <param name="route"></param>
     /// <returns></returns>
-    public bool IsItnode(int id, int set, List<Transform> route)
+    public bool IsItnode(int id, int current, List<Transform> route)
     {
 		// The first and last route points always count as nodes. A middle point counts as a node
 		// when its two neighbours differ in both x and y, which means the route turns there.
@@ -1150,25 +1150,25 @@ public class GameControl : MonoBehaviour
         {
 			return true;
 		}
-        // A point equal to set is never treated as a node, unless it is the first or last point.
-        if (set == id)//标识正处于当前位置
+        // A point equal to current is never treated as a node, unless it is the first or last point.
+        if (current == id)//标识正处于当前位置
         {
 			return false;
 		}
 
-		Transform transform1 = route[id - 1];
-		Transform transform2 = route[id + 1];
+		Transform previous = route[id - 1];
+		Transform next = route[id + 1];
 
-		if (transform1 == null)
+		if (previous == null)
 		{
 			return true;
 		}
-		if (transform2 == null)
+		if (next == null)
 		{
 			return true;
 		}
 
-        if (transform1.transform.position.x != transform2.transform.position.x && transform1.transform.position.y != transform2.transform.position.y)//当0元素和2元素X和Y不相等时  针对两个点的判断
+        if (previous.transform.position.x != next.transform.position.x && previous.transform.position.y != next.transform.position.y)//当0元素和2元素X和Y不相等时  针对两个点的判断
         {
             return true;
         }
