@@ -1104,14 +1104,14 @@ public class GameControl : MonoBehaviour
 	/// 集结怪物
 	/// </summary>
 	/// <param name="vector"></param>
-	public void GatheringMonsters(CampType campType, Vector3 vector, int step, bool isBoos = false, bool Special = false)
+	public void GatheringMonsters(CampType campType, Vector3 vector, int step, bool isBoss = false, bool Special = false)
 	{
 		List<MonsterPreset> monsterPresets = GetMonsterCollection(campType, Special);
 		if (monsterPresets != null && monsterPresets.Count > 0)
 		{
 			foreach (var item in monsterPresets)
 			{
-				if (isBoos)
+				if (isBoss)
 				{
 					item.Gathering(vector, step);
 				}
@@ -1427,8 +1427,8 @@ public class GameControl : MonoBehaviour
 	/// <summary>
 	/// 组队离开房间
 	/// </summary>
-	/// <param name="isSwitch"></param>
-    public void LeaveRoom(bool isSwitch, string id)
+	/// <param name="isVictory"></param>
+    public void LeaveRoom(bool isVictory, string id)
     {
         if(GlobalManager.gameMode == GameMode.大乱斗)
         {
@@ -1436,7 +1436,7 @@ public class GameControl : MonoBehaviour
 		}
         else
         {
-			GameFailure(isSwitch);
+			GameFailure(isVictory);
 		}
     }
 
