@@ -111,14 +111,14 @@ public class GameUIController : MonoBehaviour
                 RecordData recordData = GlobalManager.ReplicaModeDataPar.RecordDataPar;
                 if(recordData != null)
                 {
-                    foreach(var elepl in recordData.ElementIDs)
+                    foreach(var place in recordData.ElementIDs)
                     {
-                        int elementID = elepl.ElementID;
-                        if (elepl.ElfGroupID != 0 && elepl.SameGroupIDS != null && elepl.SameGroupIDS.Length != 0)
+                        int elementID = place.ElementID;
+                        if (place.ElfGroupID != 0 && place.SameGroupIDS != null && place.SameGroupIDS.Length != 0)
                         {
-                            elementID = elepl.SameGroupIDS[GlobalManager.MagicTowerChoiceIds[elepl.ElfGroupID - 1]];
+                            elementID = place.SameGroupIDS[GlobalManager.MagicTowerChoiceIds[place.ElfGroupID - 1]];
                         }
-                        PresetControl.pc.gc.Create(elepl.GroundID, elementID,CampType.玩家).transform.localPosition = new Vector3(60,-60);
+                        PresetControl.pc.gc.Create(place.GroundID, elementID,CampType.玩家).transform.localPosition = new Vector3(60,-60);
                     }
                 }
             }
