@@ -350,10 +350,10 @@ public class GameControl : MonoBehaviour
         {
 			if (bossDatas != null && bossDatas.Count > 0)
 			{
-				var DetermineIndex = UnityEngine.Random.Range(0, bossDatas.Count);
-				bossID = bossDatas[DetermineIndex].ID;
+				var bossIndex = UnityEngine.Random.Range(0, bossDatas.Count);
+				bossID = bossDatas[bossIndex].ID;
 				//BOSS出现提示面板
-				gameUIController.gemTextBoss.text = bossDatas[DetermineIndex].Title + "  ";
+				gameUIController.gemTextBoss.text = bossDatas[bossIndex].Title + "  ";
                 // Reads monsterData, so this must run after LimitData has set it. MonsterCalc
                 // calls it only after its null check.
                 gameUIController.bossTime = monsterData.CreateBossTime;
@@ -365,25 +365,25 @@ public class GameControl : MonoBehaviour
 			{
 				if (bossDatas != null && bossDatas.Count > 0)
 				{
-					var DetermineIndex = UnityEngine.Random.Range(0, bossDatas.Count);
-					GetBossInformation(DetermineIndex);
+					var bossIndex = UnityEngine.Random.Range(0, bossDatas.Count);
+					GetBossInformation(bossIndex);
 					//发送数据
-					RangerNetwork.SendGlobalRPC("RandomMonster", CustomTarget.Othter, DetermineIndex);
+					RangerNetwork.SendGlobalRPC("RandomMonster", CustomTarget.Othter, bossIndex);
 				}
 			}
 		}
 	}
 
-	public void GetBossInformation(int id)
+	public void GetBossInformation(int index)
     {
 		List<BossData> bossDatas = GameData.getAllData<BossData>();
 		if (bossDatas != null && monsterData != null && bossDatas.Count > 0)
 		{
-			// The id comes in over the network as an index into the boss list, not a boss ID. All
+			// The index comes in over the network as a position in the boss list, not a boss ID. All
 			// clients need the same BossData order for it to resolve to the same boss.
-			bossID = bossDatas[id].ID;
+			bossID = bossDatas[index].ID;
 			//BOSS出现提示面板
-			gameUIController.gemTextBoss.text = bossDatas[id].Title + "  ";
+			gameUIController.gemTextBoss.text = bossDatas[index].Title + "  ";
 			gameUIController.bossTime = monsterData.CreateBossTime;
 		}
 	}
